@@ -15,7 +15,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Converter
             {
                 value = false;
             }
-            return bool.Parse(value.ToString()) ? Enum.DiscountType.PercentageDiscount : Enum.DiscountType.CurrencyDiscount;
+            return bool.Parse(value.ToString()) ? Enum.DiscountType.PercentageDiscount : Enum.DiscountType.FixedDiscount;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -25,8 +25,9 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Converter
             }
 
             Guid? itemGuid = values[1] as Guid?;
-            // Only materials have sub-materials; every other item type gets an empty list.
-            if (itemType != (int)ItemType.Material)
+            // Only compound rows take sub-materials, those of the compound in values[1]; every
+            // other item type gets an empty list.
+            if (itemType != (int)ItemType.Compound)
             {
                 return result;
             }

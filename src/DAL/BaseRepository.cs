@@ -1,6 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Data.Entity;
+using System.Linq;
+using System.Linq.Expressions;
+using Valvovo.PosSmartDeviceSpecialOffers.Extensions;
 
 namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
 {
@@ -39,6 +42,19 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
         {
             this.dbset.Load();
             return dbset.Local;
+        }
+
+        public ObservableCollection<T> GetAll(string[] include)
+        {
+            IQueryable<T> query = this.dbset;
+            foreach (string path in include)
+                query = query.Include(path);
+            return query.ToObservableCollection();
+        }
+
+        public ObservableCollection<T> GetAll(Expression<Func<T, bool>> predicate)
+        {
+            return this.dbset.Where(predicate).ToObservableCollection();
         }
     }
 }

@@ -3,7 +3,6 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
     #region Usings
         using System.Data.Entity;
         using System.Data.SqlClient;
-        using Interface;
         using System.Windows;
         using Data.Models;
     #endregion

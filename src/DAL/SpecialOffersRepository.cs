@@ -5,7 +5,6 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
         using System.Data.Entity;
         using System.Data.SqlClient;
         using System.Linq;
-        using Interface;
         using System.Windows;
         using Data.Models;
         using Enum;

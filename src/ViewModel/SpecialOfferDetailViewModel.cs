@@ -1135,7 +1135,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
             // A past start date is rejected only for offers that have not started yet. A running
             // offer legitimately began earlier.
-            if (this.specialOffer.State == (int)Enum.SpecialOfferState.NotStarted)
+            if (this.specialOffer.State == (int)Enum.SpecialOfferState.Inactive)
             {
                 if (this.specialOffer.IsDateRange == true && this.specialOffer.StartDate < DateTime.Today)
                 {
@@ -1773,7 +1773,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         /// </summary>
         private void UpdateSpecialOfferStations(List<object> stations)
         {
-            if (this.specialOffer.RecordState == Enum.RecordState.Updated && this.specialOffer.State == (int)Enum.SpecialOfferState.Running) return;
+            if (this.specialOffer.RecordState == Enum.RecordState.Updated && this.specialOffer.State == (int)Enum.SpecialOfferState.Active) return;
 
             if (stations == null)
                 stations = new List<object>();

@@ -1,4 +1,3 @@
-using Valvovo.ClientDataServices.valvovoDALDataContext.EntityCode;
 using Valvovo.Net.Data;
 using Valvovo.Net.Interop;
 using Valvovo.Net.Localization;
@@ -6,7 +5,6 @@ using Valvovo.PosSmartDeviceSpecialOffers.Data.Models;
 using Valvovo.PosSmartDeviceSpecialOffers.DAL.Record;
 using Valvovo.PosSmartDeviceSpecialOffers.Enum;
 using Valvovo.PosSmartDeviceSpecialOffers.Extensions;
-using Valvovo.PosSmartDeviceSpecialOffers.Repo;
 using Valvovo.PosSmartDeviceSpecialOffers.Services;
 using Valvovo.PosSmartDeviceSpecialOffers.Utility;
 using System;
@@ -228,12 +226,12 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         {
             PriceTypesList = new List<IDNameRecord>{
                new IDNameRecord{ Id=252, Name = Localizer.GetString("AnyPrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.WholePrice,Name =Localizer.GetString("WholePrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.HalfPrice,Name=Localizer.GetString("HalfPrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.VendorPrice,Name=Localizer.GetString("VendorPrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.ExportPrice,Name =Localizer.GetString("ExportPrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.RetailPrice,Name =Localizer.GetString("RetailPrice") },
-               new IDNameRecord{ Id=(int)ValvovoMau.EndUserPrice,Name =Localizer.GetString("EndUserPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.Whole,Name =Localizer.GetString("WholePrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.Half,Name=Localizer.GetString("HalfPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.Vendor,Name=Localizer.GetString("VendorPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.Export,Name =Localizer.GetString("ExportPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.Retail,Name =Localizer.GetString("RetailPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.EndUser,Name =Localizer.GetString("EndUserPrice") },
           };
         }
 
@@ -242,11 +240,11 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         {
             UnitTypesList = new List<IDNameRecord>
             {
-                new IDNameRecord{ Id=(int)ValvovoMau.AnyUnit ,Name = Localizer.GetString("AnyUnit") },
-                new IDNameRecord{ Id=(int)ValvovoMau.Unit1,Name= Localizer.GetString("Unit1") },
-                new IDNameRecord{ Id=(int)ValvovoMau.Unit2,Name= Localizer.GetString("Unit2") },
-                new IDNameRecord{ Id=(int)ValvovoMau.Unit3,Name= Localizer.GetString("Unit3") },
-                new IDNameRecord{ Id=(int)ValvovoMau.DefUnit,Name= Localizer.GetString("DefUnit") }
+                new IDNameRecord{ Id=(int)MaterialUnit.AnyUnit ,Name = Localizer.GetString("AnyUnit") },
+                new IDNameRecord{ Id=(int)MaterialUnit.Unit1,Name= Localizer.GetString("Unit1") },
+                new IDNameRecord{ Id=(int)MaterialUnit.Unit2,Name= Localizer.GetString("Unit2") },
+                new IDNameRecord{ Id=(int)MaterialUnit.Unit3,Name= Localizer.GetString("Unit3") },
+                new IDNameRecord{ Id=(int)MaterialUnit.DefaultUnit,Name= Localizer.GetString("DefUnit") }
             };
         }
 
@@ -254,9 +252,9 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         {
             ItemTypesList = new List<IDNameRecord>
             {
-                new IDNameRecord{ Id=(int)ValvovoMau.Group,Name = Localizer.GetString("ItemTypeGroup") },
-                new IDNameRecord{ Id=(int)ValvovoMau.Mat,Name= Localizer.GetString("ItemTypeMat") },
-                new IDNameRecord{ Id=(int)ValvovoMau.Compound,Name= Localizer.GetString("ItemTypeCompound")}
+                new IDNameRecord{ Id=(int)ItemType.Group,Name = Localizer.GetString("ItemTypeGroup") },
+                new IDNameRecord{ Id=(int)ItemType.Material,Name= Localizer.GetString("ItemTypeMat") },
+                new IDNameRecord{ Id=(int)ItemType.Compound,Name= Localizer.GetString("ItemTypeCompound")}
             };
         }
 		
@@ -459,26 +457,26 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             // A row fails when its item type is none of group, material or compound, which covers
             // an unset type.
             return GroupsList_Temp.Where(gl => gl.IsOfferGroup == isOfferGroup &&
-               (gl.ItemType != (int)ValvovoMau.Group && gl.ItemType != (int)ValvovoMau.Mat && gl.ItemType != (int)ValvovoMau.Compound)).Count() == 0;
+               (gl.ItemType != (int)ItemType.Group && gl.ItemType != (int)ItemType.Material && gl.ItemType != (int)ItemType.Compound)).Count() == 0;
         }
 
         private bool CheckEmptyMatGuid()
         {
             return GroupsList_Temp.Where(gl => gl.IsOfferGroup == isOfferGroup &&
-              gl.ItemType == (int)ValvovoMau.Mat && gl.MatGUID == null).Count() == 0;
+              gl.ItemType == (int)ItemType.Material && gl.MatGUID == null).Count() == 0;
         }
 
         private bool CheckEmptySubMatGuid()
         {
             // A compound row needs a sub-material that is neither null nor Guid.Empty.
             return GroupsList_Temp.Where(gl => gl.IsOfferGroup == isOfferGroup &&
-           gl.ItemType == (int)ValvovoMau.Compound && (gl.SubMaterialGuid == null || gl.SubMaterialGuid == Guid.Empty)).Count() == 0;
+           gl.ItemType == (int)ItemType.Compound && (gl.SubMaterialGuid == null || gl.SubMaterialGuid == Guid.Empty)).Count() == 0;
         }
 
         private bool CheckEmptyGroupGuid()
         {
             return GroupsList_Temp.Where(gl => gl.IsOfferGroup == isOfferGroup &&
-            gl.ItemType == (int)ValvovoMau.Group && gl.GroupGUID == null).Count() == 0;
+            gl.ItemType == (int)ItemType.Group && gl.GroupGUID == null).Count() == 0;
         }
 
         private bool CheckQty()
@@ -540,7 +538,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             // The group names are fetched only on the first failure and reused after that. Every
             // failing group gets its own message before the method returns false.
             ObservableCollection<GuidNameRecord> groups = null;
-            foreach (var sog in GroupsList_Temp.Where(gl => gl.ItemType == (int)ValvovoMau.Group && gl.IsOfferGroup == isOfferGroup))
+            foreach (var sog in GroupsList_Temp.Where(gl => gl.ItemType == (int)ItemType.Group && gl.IsOfferGroup == isOfferGroup))
             {
                 // GroupGUID is non-null here for rows of this kind, because CheckEmptyGroupGuid
                 // ran earlier.
@@ -567,7 +565,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             var errCount = 0;
             ObservableCollection<GuidNameRecord> materials = null;
             // Compound rows are checked through MatGUID as well, the same as plain material rows.
-            foreach (var sog in GroupsList_Temp.Where(gl => (gl.ItemType == (int)ValvovoMau.Mat || gl.ItemType == (int)ValvovoMau.Compound) && gl.IsOfferGroup == isOfferGroup))
+            foreach (var sog in GroupsList_Temp.Where(gl => (gl.ItemType == (int)ItemType.Material || gl.ItemType == (int)ItemType.Compound) && gl.IsOfferGroup == isOfferGroup))
             {
                 // The data service decides whether the material satisfies every set condition.
                 if (!CheckMatProperties(sog.MatGUID.Value, conditions))
@@ -595,16 +593,16 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
         private bool CheckDuplicatedGroups()
         {
-            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ValvovoMau.Group))
+            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ItemType.Group))
             {
                 // The count includes the row itself, so more than 1 means the same group appears
                 // twice within one kind. Any match in the other kind is a cross duplicate instead.
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Group && (g.GroupGUID == sog.GroupGUID) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Group && (g.GroupGUID == sog.GroupGUID) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOGDuplicatedGroupsErr"));
                     return false;
                 }
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Group && (g.GroupGUID == sog.GroupGUID) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Group && (g.GroupGUID == sog.GroupGUID) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOGDuplicatedCrossGroupsErr"));
                     return false;
@@ -616,16 +614,16 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         private bool CheckDuplicatedMaterials()
         {
             //check materials
-            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ValvovoMau.Mat))
+            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ItemType.Material))
             {
                 // The same counting applies here: more than 1 within the same kind, or more than 0
                 // in the other kind.
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Mat && (g.MatGUID == sog.MatGUID) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Material && (g.MatGUID == sog.MatGUID) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedMaterialsErr"));
                     return false;
                 }
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Mat && (g.MatGUID == sog.MatGUID) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Material && (g.MatGUID == sog.MatGUID) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedCrossMaterialsErr"));
                     return false;
@@ -639,7 +637,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                     var subItems = specialOffersDataService.GetCompoundSubMaterials(material.mtGUID);
 
                     //check direct material
-                    if (groupsList_Temp.Where(gr => gr.ItemType == (int)ValvovoMau.Compound && (gr.IsOfferGroup == sog.IsOfferGroup)
+                    if (groupsList_Temp.Where(gr => gr.ItemType == (int)ItemType.Compound && (gr.IsOfferGroup == sog.IsOfferGroup)
                         && subItems.Any(subItemModel => (subItemModel.GUID == (gr.SubMaterialGuid))))
                         .Count() > 0)
                     {
@@ -648,7 +646,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                     }
 
                     //check cross materials
-                    if (groupsList_Temp.Where(gr => gr.ItemType == (int)ValvovoMau.Compound && (gr.IsOfferGroup != sog.IsOfferGroup) && subItems.Any(subItemModel => (subItemModel.GUID == (gr.SubMaterialGuid))))
+                    if (groupsList_Temp.Where(gr => gr.ItemType == (int)ItemType.Compound && (gr.IsOfferGroup != sog.IsOfferGroup) && subItems.Any(subItemModel => (subItemModel.GUID == (gr.SubMaterialGuid))))
                         .Count() > 0)
                     {
                         ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedCrossMaterialsErr"));
@@ -657,16 +655,16 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 }
             }
             //check submaterials
-            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ValvovoMau.Compound))
+            foreach (var sog in groupsList_Temp.Where(gl => gl.ItemType == (int)ItemType.Compound))
             {
                 // Compound rows are compared by SubMaterialGuid, using the same counts as the
                 // material rows.
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Compound && (g.SubMaterialGuid == sog.SubMaterialGuid) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Compound && (g.SubMaterialGuid == sog.SubMaterialGuid) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedMaterialsErr"));
                     return false;
                 }
-                if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Compound && (g.SubMaterialGuid == sog.SubMaterialGuid) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
+                if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Compound && (g.SubMaterialGuid == sog.SubMaterialGuid) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedCrossMaterialsErr"));
                     return false;
@@ -679,13 +677,13 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 {
                     var parentGuid = material.mtParent.Value;
 
-                    if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Mat && (g.MatGUID == parentGuid) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
+                    if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Material && (g.MatGUID == parentGuid) && (g.IsOfferGroup == sog.IsOfferGroup)).Count() > 1)
                     {
                         ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedMaterialsErr"));
                         return false;
                     }
                     //check cross submaterial
-                    if (groupsList_Temp.Where(g => g.ItemType == (int)ValvovoMau.Mat && (g.MatGUID == parentGuid) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
+                    if (groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Material && (g.MatGUID == parentGuid) && (g.IsOfferGroup != sog.IsOfferGroup)).Count() > 0)
                     {
                         ValvovoMessageBox.ErrOk(Localizer.GetString("SOSuplicatedCrossMaterialsErr"));
                         return false;
@@ -698,12 +696,12 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         private bool CheckGroupRelatedToGroup()
         {
             ObservableCollection<GuidNameRecord> parents;
-            foreach (var sog in groupsList_Temp.Where(g => g.ItemType == (int)Enum.ValvovoMau.Group))
+            foreach (var sog in groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Group))
             {
                 //check parents
                 parents = specialOffersDataService.GetGroupParentsChilds(sog.GroupGUID.Value);
                 //check related groups
-                foreach (var gr in groupsList_Temp.Where(g => g.ItemType == (int)Enum.ValvovoMau.Group && g.GroupGUID != sog.GroupGUID))
+                foreach (var gr in groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Group && g.GroupGUID != sog.GroupGUID))
                 {
                     // A related group is rejected whether it sits in the same kind or in the other
                     // kind, and each case has its own message.
@@ -725,12 +723,12 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         private bool CheckMatRelatedToGroup()
         {
             ObservableCollection<GuidNameRecord> groupMats;
-            foreach (var gr in groupsList_Temp.Where(g => g.ItemType == (int)Enum.ValvovoMau.Group))
+            foreach (var gr in groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Group))
             {
                 //check groupMats
                 groupMats = SpecialOffersDataService.GetGroupMats(gr.GroupGUID.Value);
                 //check related materials
-                foreach (var mt in groupsList_Temp.Where(g => g.ItemType == (int)Enum.ValvovoMau.Mat || g.ItemType == (int)Enum.ValvovoMau.Compound))
+                foreach (var mt in groupsList_Temp.Where(g => g.ItemType == (int)ItemType.Material || g.ItemType == (int)ItemType.Compound))
                 {
                     if (groupMats.Where(gm => gm.GUID == mt.MatGUID.Value && gr.IsOfferGroup == mt.IsOfferGroup).Count() > 0)
                     {
@@ -757,7 +755,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 {
                     // Rows that were never stored (Insert) are only dropped from the list. Rows
                     // that were stored are also deleted through the data service.
-                    if (sog.RecordState != modelState.Insert)
+                    if (sog.RecordState != RecordState.NewRecord)
                     {
                         SpecialOffersDataService.DeleteSpecialOfferGroup(sog);
                     }
@@ -812,7 +810,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 {
                     // As with groups, a condition that was never stored is only removed from the
                     // list. A stored one is deleted through the data service.
-                    if (conditionTemp.RecordState != modelState.Insert)
+                    if (conditionTemp.RecordState != RecordState.NewRecord)
                     {
                         SpecialOffersDataService.DeleteSOCondition(conditionTemp);
                     }

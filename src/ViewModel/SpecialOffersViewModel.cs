@@ -124,7 +124,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 new IDNameRecord(){Id =(int)SpecialOfferState.Inactive , Name = Localizer.GetString("Inactive") },
                 new IDNameRecord(){Id =(int)SpecialOfferState.Active , Name = Localizer.GetString("Active") },
                 new IDNameRecord(){Id =(int)SpecialOfferState.Expire , Name = Localizer.GetString("Expire") },
-                new IDNameRecord(){Id =(int)SpecialOfferState.Stopped , Name = Localizer.GetString("Stopped") },
+                new IDNameRecord(){Id =(int)SpecialOfferState.Stop , Name = Localizer.GetString("Stopped") },
             };
         }
 
@@ -162,7 +162,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         public static int? GetState(SpecialOffer so)
         {
             if (so.IsForcedToStop)
-                return (int)SpecialOfferState.Stopped;
+                return (int)SpecialOfferState.Stop;
 
             SpecialOffersDataService SOService = new SpecialOffersDataService();
             // This queries the data service once per offer, so a load costs one extra lookup for

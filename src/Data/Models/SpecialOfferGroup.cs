@@ -12,8 +12,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
         {
             this.GUID = Guid.NewGuid();
             this.Qty = 0;
-            this.UnitType = (int)CommonData.UnitEnum.One;
-            this.PriceType = (int)CommonData.ServingOrDeliveryPriceEnum.Normal;
+            this.UnitType = (int)MaterialUnit.Unit1;
+            this.PriceType = (int)MaterialPrice.AnyPrice;
             RecordState = RecordState.NewRecord;
 
         }
@@ -35,7 +35,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
         private int itemType;
         /// <summary>
         /// Writing ItemType clears the references that do not belong to the new type. Group keeps
-        /// only GroupGUID, MaterialGroup keeps only MatGUID, and SubMaterial keeps only
+        /// only GroupGUID, Material keeps only MatGUID, and Compound keeps only
         /// SubMaterialGuid. Any other value clears nothing.
         /// </summary>
         public int ItemType
@@ -44,15 +44,15 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             {
                 switch (value)
                 {
-                    case (int)CommonData.MaterialTypeEnum.Group:
+                    case (int)Enum.ItemType.Group:
                         this.SubMaterialGuid = null;
                         this.matGUID = null;
                         break;
-                    case (int)CommonData.MaterialTypeEnum.MaterialGroup:
+                    case (int)Enum.ItemType.Material:
                         this.SubMaterialGuid = null;
                         this.groupGUID = null;
                         break;
-                    case (int)CommonData.MaterialTypeEnum.SubMaterial:
+                    case (int)Enum.ItemType.Compound:
                         this.matGUID = null;
                         this.groupGUID = null;
                         break;
@@ -77,7 +77,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             {
                 if (value != null)
                 {
-                    this.itemType = (int)CommonData.MaterialTypeEnum.Group;
+                    this.itemType = (int)Enum.ItemType.Group;
                 }
                 groupGUID = value;
             }
@@ -92,9 +92,9 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             }
             set
             {
-                if (value != null && this.itemType != (int)CommonData.MaterialTypeEnum.SubMaterial)
+                if (value != null && this.itemType != (int)Enum.ItemType.Compound)
                 {
-                    this.itemType = (int)CommonData.MaterialTypeEnum.MaterialGroup;
+                    this.itemType = (int)Enum.ItemType.Material;
                 }
                 matGUID = value;
             }
@@ -137,7 +137,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             {
                 if (value != null && value !=null && value != Guid.Empty)
                 {
-                    this.itemType = (int)CommonData.MaterialTypeEnum.SubMaterial;
+                    this.itemType = (int)Enum.ItemType.Compound;
                 }
                 subMaterialGuid = value;
             }
