@@ -1,0 +1,112 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Valvovo.PosSmartDeviceSpecialOffers.Data.Models;
+using Valvovo.PosSmartDeviceSpecialOffers.Enum;
+using Valvovo.PosSmartDeviceSpecialOffers.Services;
+using Xunit;
+
+namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
+{
+    /// <summary>
+    /// J4 to J6: deleting, adding and editing an offer with its children.
+    /// </summary>
+    public class OfferEditTests
+    {
+        public OfferEditTests()
+        {
+            TestHost.NewDatabase();
+        }
+
+        private static SpecialOffer OfferWithChildren(string name)
+        {
+            var offer = new SpecialOffer { Name = name, LatinName = name + " latin" };
+            offer.SpecialOfferGroups.Add(new SpecialOfferGroup { Number = 1, IsOfferGroup = true, GroupGUID = TestHost.AddGroup(name + " group") });
+            offer.SOMaterialConditions.Add(new SpecialOfferMaterialConditions { Number = 1, Name = "Color", Value = "red", IsOfferGroup = true });
+            offer.StationsSpecialOffers.Add(new StationSpecialOffer { StationGUID = TestHost.AddStation(name + " station") });
+            offer.SpecialOfferSlides.Add(new SpecialOfferSlide { FromQty = 10, DiscountValue = 3 });
+            offer.SpecialOfferSlides.Add(new SpecialOfferSlide { FromQty = 1, DiscountValue = 1 });
+            offer.SpecialOfferSlides.Add(new SpecialOfferSlide { FromQty = 5, DiscountValue = 2 });
+            return offer;
+        }
+
+        [Fact]
+        public void DeleteRemovesTheOfferWithItsGroupsConditionsStationsAndSlides()
+        {
+            var service = new SpecialOffersDataService();
+            var kept = OfferWithChildren("kept");
+            service.Add(OfferWithChildren("deleted"));
+            service.Add(kept);
+
+            service.Delete(service.GetAll().Single(so => so.Name == "deleted"));
+
+            Assert.Equal("kept", new SpecialOffersDataService().GetAll().Single().Name);
+            Assert.Equal(1, TestHost.Count("POSSDSpecialOfferGroup000"));
+            Assert.Equal(1, TestHost.Count("POSSDSpecialOfferMaterialConditions000"));
+            Assert.Equal(1, TestHost.Count("POSSDStationSpecialOffer000"));
+            Assert.Equal(3, TestHost.Count("POSSDSpecialOfferSlides000"));
+        }
+
+        [Fact]
+        public void NewOffersTakeTheHostEndDateAndTheNextNumberAndNeedFreeNames()
+        {
+            var service = new SpecialOffersDataService();
+            var first = new SpecialOffer { Name = "first", LatinName = "first latin" };
+            Assert.Equal(new DateTime(2099, 12, 31), first.EndDate);
+            Assert.Equal(DateTime.Today, first.StartDate);
+            Assert.Equal(RecordState.NewRecord, first.RecordState);
+
+            Assert.Equal(1, service.GetNewNumber());
+            service.Add(first);
+            service.Add(new SpecialOffer { Name = "second" });
+
+            var numbers = new SpecialOffersDataService().GetAll().ToDictionary(so => so.Name, so => so.Number);
+            Assert.Equal(1, numbers["first"]);
+            Assert.Equal(2, numbers["second"]);
+            Assert.False(service.CheckNewSpecialOfferName("first"));
+            Assert.True(service.CheckNewSpecialOfferName("third"));
+            Assert.False(service.CheckNewSpecialOfferLatinName("first latin"));
+            Assert.True(service.CheckNewSpecialOfferLatinName("third latin"));
+        }
+
+        [Fact]
+        public void AnOpenedOfferBringsItsChildrenAndSavesEditsAndNewRowsAsAnUpdate()
+        {
+            var service = new SpecialOffersDataService();
+            var other = new SpecialOffer { Name = "other", LatinName = "other latin" };
+            service.Add(OfferWithChildren("opened"));
+            service.Add(other);
+
+            var listed = service.GetAll().Single(so => so.Name == "opened");
+            listed.RecordState = RecordState.Updated;
+            var opened = service.Get(listed.GUID, true);
+            Assert.Equal(RecordState.Updated, opened.RecordState);
+            Assert.Single(opened.SpecialOfferGroups);
+            Assert.Single(opened.SOMaterialConditions);
+            Assert.Single(opened.StationsSpecialOffers);
+            Assert.Equal(new double?[] { 1, 5, 10 }, opened.SpecialOfferSlides.Select(s => s.FromQty));
+            Assert.Equal((int)ItemType.Group, opened.SpecialOfferGroups[0].ItemType);
+
+            Assert.True(service.CheckExistSpecialOfferName(opened.GUID, "opened"));
+            Assert.False(service.CheckExistSpecialOfferName(opened.GUID, "other"));
+            Assert.True(service.CheckExistSpecialOfferLatinName(opened.GUID, "opened latin"));
+            Assert.False(service.CheckExistSpecialOfferLatinName(opened.GUID, "other latin"));
+
+            // The groups dialog hands back a new list: the kept row edited and a new row.
+            var material = TestHost.AddMaterial("new material");
+            var groups = opened.SpecialOfferGroups.ToList();
+            groups[0].Qty = 4;
+            groups.Add(new SpecialOfferGroup { Number = 2, IsOfferGroup = true, MatGUID = material });
+            opened.SpecialOfferGroups = new ObservableCollection<SpecialOfferGroup>(groups);
+            opened.Name = "renamed";
+            service.Update(opened);
+
+            var saved = new SpecialOffersDataService().Get(opened.GUID, true);
+            Assert.Equal("renamed", saved.Name);
+            Assert.Equal(2, saved.SpecialOfferGroups.Count);
+            Assert.Equal(4, saved.SpecialOfferGroups.Single(g => g.Number == 1).Qty);
+            Assert.Equal(material, saved.SpecialOfferGroups.Single(g => g.Number == 2).MatGUID);
+            Assert.Equal((int)ItemType.Material, saved.SpecialOfferGroups.Single(g => g.Number == 2).ItemType);
+        }
+    }
+}
