@@ -30,7 +30,13 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
 
         public void Delete(T entity)
         {
-            this.context.Entry(entity).State = EntityState.Deleted;
+            // A row added since the last save (a slide added in the dialog) was never stored: it is
+            // dropped, as marking it deleted would make the next save fail.
+            var entry = this.context.Entry(entity);
+            if (entry.State == EntityState.Added)
+                entry.State = EntityState.Detached;
+            else if (entry.State != EntityState.Detached)
+                entry.State = EntityState.Deleted;
         }
 
         public T Get(Guid guid)

@@ -108,5 +108,29 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
             Assert.Equal(material, saved.SpecialOfferGroups.Single(g => g.Number == 2).MatGUID);
             Assert.Equal((int)ItemType.Material, saved.SpecialOfferGroups.Single(g => g.Number == 2).ItemType);
         }
+        [Fact]
+        public void ASlideDeletedBeforeItWasEverSavedLeavesTheSaveWorking()
+        {
+            var service = new SpecialOffersDataService();
+            var offer = OfferWithChildren("tiers");
+            var blank = new SpecialOfferSlide();
+            offer.SpecialOfferSlides.Add(blank);
+            service.DeleteSpecialOfferSlide(blank);
+            offer.SpecialOfferSlides.Remove(blank);
+            service.Add(offer);
+
+            var opened = service.Get(offer.GUID, true);
+            var stored = opened.SpecialOfferSlides.First();
+            var added = new SpecialOfferSlide { FromQty = 20 };
+            opened.SpecialOfferSlides.Add(added);
+            foreach (var slide in new[] { added, stored })
+            {
+                service.DeleteSpecialOfferSlide(slide);
+                opened.SpecialOfferSlides.Remove(slide);
+            }
+            service.Update(opened);
+
+            Assert.Equal(new double?[] { 5, 10 }, new SpecialOffersDataService().Get(offer.GUID, true).SpecialOfferSlides.Select(s => s.FromQty));
+        }
     }
 }
