@@ -32,7 +32,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
             foreach (var designer in designers)
             {
                 var resources = (ResourceManager)designer.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                Assert.Empty(keys.Where(k => string.IsNullOrEmpty(resources.GetString(k, CultureInfo.InvariantCulture))));
+                Assert.DoesNotContain(keys, k => string.IsNullOrEmpty(resources.GetString(k, CultureInfo.InvariantCulture)));
             }
         }
 
