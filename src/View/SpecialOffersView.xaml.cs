@@ -18,6 +18,11 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.View
             DataContext = viewModel;
         }
 
+        private void Row_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            viewModel.dgSpecialOffers_MouseDoubleClickCommand.Execute(((DataGridRow)sender).Item);
+        }
+
         /// <summary>
         /// A state picked by the user (not the one bound when the row is built) is handed to the view
         /// model with its row selected.
