@@ -43,7 +43,7 @@ namespace Valvovo.SqlServerStandIn
             return new KeyValuePair<Regex, string>(new Regex(@"\[?\b" + name + @"\b\]?\s*\(\s*([@:$]\w+)\s*\)", RegexOptions.IgnoreCase), sql);
         }
 
-        public static string Rewrite(string sql)
+        private static string Rewrite(string sql)
         {
             sql = dboPrefix.Replace(sql, "");
             foreach (var function in hostFunctions)
