@@ -16,7 +16,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Converter
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return value == null ? null : (object)(int)(SpecialOfferType)value;
+            // A deselected type (Ctrl+click) leaves the offer's type as it was.
+            return value == null ? Binding.DoNothing : (object)(int)(SpecialOfferType)value;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Valvovo.PosSmartDeviceSpecialOffers.DAL.Record;
 using Valvovo.PosSmartDeviceSpecialOffers.ViewModel;
 
@@ -82,9 +83,28 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.View
                 viewModel.DiscountType_SelectedItemChangedCommand.Execute(cmbDiscountType.SelectedValue);
         }
 
-        private void Discount_TextChanged(object sender, TextChangedEventArgs e)
+        /// <summary>
+        /// The models raise no change of their own: each value the user writes into them counts as a change.
+        /// </summary>
+        private void Window_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            viewModel.IsChanged = true;
+        }
+
+        private void Discount_SourceUpdated(object sender, DataTransferEventArgs e)
         {
             viewModel.Discount_TextChangedCommand.Execute(null);
+        }
+
+        /// <summary>
+        /// A typed time lands on today's date; the other time is moved there too, so the two compare on one date.
+        /// </summary>
+        private void Time_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            var offer = viewModel.SpecialOffer;
+            offer.StartTime = offer.StartTime.HasValue ? DateTime.Today.Add(offer.StartTime.Value.TimeOfDay) : offer.StartTime;
+            offer.EndTime = offer.EndTime.HasValue ? DateTime.Today.Add(offer.EndTime.Value.TimeOfDay) : offer.EndTime;
+            DateTimeRange_Changed(sender, e);
         }
 
         private void DateTimeRange_Changed(object sender, RoutedEventArgs e)

@@ -5,7 +5,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 {
     /// <summary>
     /// Base of the dialog view models: property change notification, plus IsChanged, which turns true
-    /// once any property changes after AcceptChanges.
+    /// once any property changes after AcceptChanges, or when the window sets it for a value the user
+    /// wrote into the models (they raise no change of their own).
     /// </summary>
     public abstract class SOBindable : Bindable
     {
@@ -14,7 +15,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             this.PropertyChanged += (sender, e) => this.IsChanged = true;
         }
 
-        public bool IsChanged { get; private set; }
+        public bool IsChanged { get; set; }
 
         public void AcceptChanges()
         {
