@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Valvovo.PosSmartDeviceSpecialOffers.DAL.Record;
 using Valvovo.PosSmartDeviceSpecialOffers.ViewModel;
 
@@ -51,11 +52,21 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.View
         }
 
         /// <summary>
-        /// A row's type or item decides its unit and sub-material choices: their bindings read the row again.
+        /// The rows and conditions raise no change of their own: each value the user writes into them counts as a change.
+        /// </summary>
+        private void Window_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            viewModel.IsChanged = true;
+        }
+
+        /// <summary>
+        /// A pick of a row's type or item changes other values of the row: the rebuilt rows show what it holds.
+        /// Only the user's pick (list open or focused) does so, not the selection a rebuilt row starts with.
         /// </summary>
         private void Row_Changed(object sender, SelectionChangedEventArgs e)
         {
-            if (e.RemovedItems.Count == 0)
+            var comboBox = (ComboBox)sender;
+            if (!comboBox.IsDropDownOpen && !comboBox.IsKeyboardFocusWithin)
                 return;
             Dispatcher.BeginInvoke(new Action(() =>
             {
