@@ -1187,8 +1187,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             }
 
             // A one-day offer for today whose end time has already passed would be expired the
-            // moment it is saved. EndTime is cast without a null check here.
-            if (this.specialOffer.StartDate == DateTime.Today && this.specialOffer.EndDate == DateTime.Today && this.specialOffer.IsTimeRange.Value)
+            // moment it is saved. Without an end time there is nothing to compare.
+            if (this.specialOffer.StartDate == DateTime.Today && this.specialOffer.EndDate == DateTime.Today && this.specialOffer.IsTimeRange.Value && this.specialOffer.EndTime != null)
             {
                 if (((DateTime)this.specialOffer.EndDate).Add(((DateTime)this.specialOffer.EndTime).TimeOfDay) < DateTime.Now)
                 {

@@ -185,7 +185,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             if (so.StartDate != null && so.StartTime != null && so.IsTimeLinkedToDate.Value && so.StartDate.Value.Add(so.StartTime.Value.TimeOfDay) > DateTime.Now)
                 return (int)SpecialOfferState.Inactive;
 
-            if (so.StartDate != null && so.StartTime != null && so.IsTimeLinkedToDate.Value && so.StartDate.Value.Add(so.StartTime.Value.TimeOfDay) < DateTime.Now)
+            // A past end date with no end time is left to the date-only check below.
+            if (so.StartDate != null && so.StartTime != null && so.IsTimeLinkedToDate.Value && so.StartDate.Value.Add(so.StartTime.Value.TimeOfDay) < DateTime.Now && (so.EndDate == null || so.EndDate.Value.Date >= DateTime.Today))
                 return (int)SpecialOfferState.Active;
 
             // Going through the short-date string drops the time part, so an offer ending today
@@ -193,10 +194,11 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             if (so.EndDate != null && DateTime.Parse(so.EndDate.Value.ToShortDateString()) < DateTime.Today)
                 return (int)SpecialOfferState.Expire;
 
-            if (DateTime.Parse(so.StartDate.Value.ToShortDateString()) > DateTime.Today)
+            // With no start date the offer has already begun.
+            if (so.StartDate != null && DateTime.Parse(so.StartDate.Value.ToShortDateString()) > DateTime.Today)
                 return (int)SpecialOfferState.Inactive;
 
-            if (DateTime.Parse(so.StartDate.Value.ToShortDateString()) <= DateTime.Today)
+            if (so.StartDate == null || DateTime.Parse(so.StartDate.Value.ToShortDateString()) <= DateTime.Today)
                 return (int)SpecialOfferState.Active;
 
             return null;

@@ -4,6 +4,8 @@ using System.Linq;
 using Valvovo.PosSmartDeviceSpecialOffers.Data.Models;
 using Valvovo.PosSmartDeviceSpecialOffers.Enum;
 using Valvovo.PosSmartDeviceSpecialOffers.Services;
+using Valvovo.PosSmartDeviceSpecialOffers.Utility;
+using Valvovo.PosSmartDeviceSpecialOffers.ViewModel;
 using Xunit;
 
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
@@ -67,6 +69,22 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
             Assert.True(service.CheckNewSpecialOfferName("third"));
             Assert.False(service.CheckNewSpecialOfferLatinName("first latin"));
             Assert.True(service.CheckNewSpecialOfferLatinName("third latin"));
+        }
+
+        [Fact]
+        public void TheOfferWindowSavesAOneDayOfferForTodayWhoseTimeRangeHasNoTimes()
+        {
+            var service = new SpecialOffersDataService();
+            var window = new SpecialOfferDetailViewModel();
+            Messenger.Default.Send<ISpecialOffersDataService>(service);
+            Messenger.Default.Send(new SpecialOffer { Name = "today", Type = (int)SpecialOfferType.SXGD, OfferSpentAmount = 50, Discount = 5,
+                IsDateRange = true, StartDate = DateTime.Today, EndDate = DateTime.Today, IsTimeRange = true, IsTimeLinkedToDate = false });
+
+            // Closing the window at the end needs WPF, which Mono lacks; the save has run by then.
+            var closing = Record.Exception(() => window.SaveCommand.Execute(null));
+
+            Assert.True(closing == null || closing is TypeLoadException, closing?.ToString());
+            Assert.Equal("today", new SpecialOffersDataService().GetAll().Single().Name);
         }
 
         [Fact]

@@ -94,12 +94,20 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
             startsLaterToday.StartTime = DateTime.Now.AddHours(1);
             var endedByItsTime = Offer("ended at midnight", DateTime.Today.AddDays(-3), DateTime.Today);
             endedByItsTime.EndTime = DateTime.Today;
+            var linkedButEndedYesterday = Offer("linked, ended", DateTime.Today.AddDays(-3), DateTime.Today.AddDays(-1));
+            linkedButEndedYesterday.IsTimeRange = true;
+            linkedButEndedYesterday.IsTimeLinkedToDate = true;
+            linkedButEndedYesterday.StartTime = DateTime.Today.AddHours(8);
+            var onlyAnEndDate = Offer("only an end date", null, DateTime.Today.AddDays(5));
+            onlyAnEndDate.IsDateRange = true;
 
             Assert.Equal((int)SpecialOfferState.Stop, SpecialOffersViewModel.GetState(usedUpButStopped));
             Assert.Equal((int)SpecialOfferState.Active, SpecialOffersViewModel.GetState(endsToday));
             Assert.Equal(DateTime.Now.Date == startsLaterToday.StartTime.Value.Date ? (int)SpecialOfferState.Inactive : (int)SpecialOfferState.Active,
                 SpecialOffersViewModel.GetState(startsLaterToday));
             Assert.Equal((int)SpecialOfferState.Expire, SpecialOffersViewModel.GetState(endedByItsTime));
+            Assert.Equal((int)SpecialOfferState.Expire, SpecialOffersViewModel.GetState(linkedButEndedYesterday));
+            Assert.Equal((int)SpecialOfferState.Active, SpecialOffersViewModel.GetState(onlyAnEndDate));
         }
     }
 }
