@@ -40,6 +40,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Services
 
             // A fresh unit of work after saving means later reads see the stored data, not the
             // cached entity.
+            uow.Dispose();
             uow = new UnitOfWork();
             
             return true;
@@ -54,6 +55,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Services
             uow.SpecialOffersRepository.Update(entity);
             uow.Save();
 
+            uow.Dispose();
             uow = new UnitOfWork();
             return true;
         }
@@ -92,6 +94,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Services
             uow.SpecialOffersRepository.Delete(entity);
             uow.Save();
 
+            uow.Dispose();
             uow = new UnitOfWork();
             return true;
         }
@@ -118,12 +121,14 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Services
         {
             // Listing starts from a fresh unit of work, so the list reflects the latest saved
             // state.
+            uow.Dispose();
             uow = new UnitOfWork();
             return uow.SpecialOffersRepository.GetAll();
         }
 
         public ObservableCollection<SpecialOffer> GetAllWithStates()
         {
+            uow.Dispose();
             uow = new UnitOfWork();
             return uow.SpecialOffersRepository.GetAllWithStates();
         }

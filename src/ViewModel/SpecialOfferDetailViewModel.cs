@@ -569,7 +569,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             {
                 this.DiscountCaption = specialOffer.IsAppliedOnValueMultiplies.Value ? Localizer.GetString("SpecifyFixedValueIsApplied_SXGD") : Localizer.GetString("SpecifyFixedValue_SXGD");
             }
-            this.OfferSpentAmountCaption = specialOffer.IsAppliedOnValueMultiplies.Value ? Localizer.GetString("OfferSpentAmountCaption_Fixed") : Localizer.GetString("OfferSpentAmountCaption_Percentage");
+            this.OfferSpentAmountCaption = !specialOffer.IsDiscountPercentage.Value && specialOffer.IsAppliedOnValueMultiplies.Value ? Localizer.GetString("OfferSpentAmountCaption_Fixed") : Localizer.GetString("OfferSpentAmountCaption_Percentage");
 
             this.SetOfferExplanation();
         }
@@ -1252,7 +1252,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
             if (this.specialOffer.Type == (int)Enum.SpecialOfferType.SGP)
             {
-                if ((this.specialOffer.GrantQty > 0 && this.specialOffer.GrantQty < 1) || this.specialOffer.GrantQty % 1 != 0 || this.specialOffer.GrantQty == 0)
+                if ((this.specialOffer.GrantQty > 0 && this.specialOffer.GrantQty < 1) || this.specialOffer.GrantQty % 1 != 0 || this.specialOffer.GrantQty <= 0)
                 {
                     ValvovoMessageBox.ErrOk(Localizer.GetString("SOGrantQtyErr"));
 

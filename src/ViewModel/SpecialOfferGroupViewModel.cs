@@ -303,6 +303,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             // filter are rebuilt on it, because the view is bound to a specific collection
             // instance.
             GroupsList_Temp = GetClonedGroupsCollections(GroupsList_Temp.ToList());
+            GroupsList_Temp.CollectionChanged += GroupsList_Temp_CollectionChanged;
             SpecialOfferGroupView = CollectionViewSource.GetDefaultView(GroupsList_Temp);
             SpecialOfferGroupView.Filter = sog => ((SpecialOfferGroup)sog)?.IsOfferGroup == isOfferGroup;
         }
