@@ -121,8 +121,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
         /// <summary>
         /// The Where runs in memory after every offer and its children are loaded, because it calls
         /// CheckExistAvailableOfferQty, which cannot be translated to SQL. Each offer with a
-        /// nonzero ExpireQty costs one or two extra database queries. ExpireQty, Type and, for
-        /// date-ranged offers, StartDate must have values or .Value throws.
+        /// nonzero ExpireQty costs one or two extra database queries. ExpireQty and Type must have
+        /// values or .Value throws; a date-ranged offer with no start date counts as begun.
         /// </summary>
         public ObservableCollection<SpecialOffer> GetAll_NotExpiredOrStoped()
         {
@@ -137,7 +137,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
                                                             CheckExistAvailableOfferQty(so.GUID, (SpecialOfferType)so.Type.Value)
                                                          )
                                                       && (
-                                                            so.IsDateRange == true && ((so.StartDate.Value.Date <= DateTime.Now.Date && (so.EndDate == null || (so.EndDate.Value.Date >= DateTime.Now.Date))))
+                                                            so.IsDateRange == true && (((so.StartDate == null || so.StartDate.Value.Date <= DateTime.Now.Date) && (so.EndDate == null || (so.EndDate.Value.Date >= DateTime.Now.Date))))
                                                             ||
                                                             (so.IsDateRange == false)
                                                          )

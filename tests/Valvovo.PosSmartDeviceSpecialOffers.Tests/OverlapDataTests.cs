@@ -33,9 +33,12 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
             usedUp.ExpireQty = 2;
             var partlyUsed = Offer("partly used", DateTime.Today, null, SpecialOfferType.Slides);
             partlyUsed.ExpireQty = 5;
+            var onlyAnEndDate = Offer("only an end date", null, DateTime.Today.AddDays(1));
+            onlyAnEndDate.IsDateRange = true;
             service.Add(stopped);
             service.Add(usedUp);
             service.Add(partlyUsed);
+            service.Add(onlyAnEndDate);
             service.Add(Offer("no dates", null, null));
             service.Add(Offer("running", DateTime.Today.AddDays(-1), DateTime.Today.AddDays(1)));
             service.Add(Offer("future", DateTime.Today.AddDays(1), DateTime.Today.AddDays(3)));
@@ -45,7 +48,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 
             var live = new SpecialOffersDataService().GetAll_NotExpiredOrStoped().Select(so => so.Name).OrderBy(n => n);
 
-            Assert.Equal(new[] { "no dates", "partly used", "running" }, live);
+            Assert.Equal(new[] { "no dates", "only an end date", "partly used", "running" }, live);
             Assert.False(service.CheckExistAvailableOfferQty(usedUp.GUID, SpecialOfferType.BOGO));
             Assert.True(service.CheckExistAvailableOfferQty(partlyUsed.GUID, SpecialOfferType.Slides));
         }
