@@ -20,13 +20,12 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             StationsSpecialOffers = new ObservableCollection<StationSpecialOffer>();
             SpecialOfferGroups = new ObservableCollection<SpecialOfferGroup>();
             SOMaterialConditions = new ObservableCollection<SpecialOfferMaterialConditions>();
-            StationsSpecialOffers = new ObservableCollection<StationSpecialOffer>();
             SpecialOfferSlides = new ObservableCollection<SpecialOfferSlide>();
             // Key is created on the client, so a new offer already has its identity before saving.
             GUID = Guid.NewGuid();
             Name = "";
             LatinName = "";
-            Type = 1;
+            Type = (int)SpecialOfferType.Discount;
             Discount = 0;
             IsDiscountPercentage = true;
             MaxQty = 0;
@@ -51,7 +50,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             Wednesday = false;
             Thursday = false;
             Friday = false;
-            State = Convert.ToInt32(2);
+            State = (int)SpecialOfferState.Inactive;
             // Marks the object as new so saving inserts rather than updates.
             RecordState = RecordState.NewRecord;
             IsAppliedToAllStations = false;

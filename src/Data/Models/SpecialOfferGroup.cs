@@ -135,7 +135,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Data.Models
             }
             set
             {
-                if (value != null && value !=null && value != Guid.Empty)
+                if (value != null && value != Guid.Empty)
                 {
                     this.itemType = (int)Enum.ItemType.Compound;
                 }
