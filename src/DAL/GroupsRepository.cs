@@ -12,7 +12,6 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
     {
         public GroupsRepository(DbContext context) : base(context)
         {
-            this.context = context;
         }
 
         public ObservableCollection<GuidNameRecord> GetAll_GuidName()

@@ -15,9 +15,6 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
         public MaterialsRepository(DbContext context)
             : base(context)
         {
-            // Kept here as well as in the base so GetGroupMats can run raw SQL through
-            // context.Database.
-            this.context = context;
         }
 
         public ObservableCollection<GuidNameRecord> GetAll_GuidName()

@@ -17,7 +17,6 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.DAL
         #region Ctor
         public SpecialOffersRepository(DbContext context) : base(context)
         {
-            this.context = context;
         }
         #endregion
 

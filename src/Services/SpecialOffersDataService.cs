@@ -69,8 +69,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Services
             entity = this.Get(entity.GUID, true);
             // ToList copies each child collection first, so deleting a child does not change the
             // collection being enumerated.
-            foreach (var
-                cond in entity.SOMaterialConditions.ToList())
+            foreach (var cond in entity.SOMaterialConditions.ToList())
             {
                 this.DeleteSOCondition(cond);
             }
