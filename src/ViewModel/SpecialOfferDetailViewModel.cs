@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Valvovo.PosSmartDeviceSpecialOffers.ViewModel;
 using System.Collections.ObjectModel;
 
 using Valvovo.PosSmartDeviceSpecialOffers.DAL.Record;
@@ -546,7 +545,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         {
             AddNewOfferGroupCommand = new CustomCommand(AddNewOfferGroup, CanAddNewOfferGroup);
             AddNewGivenGroupCommand = new CustomCommand(AddNewGivenGroup, CanAddNewGivenGroup);
-            LoadedCommand = new CustomCommand(Loaded, ogj => true);
+            LoadedCommand = new CustomCommand(Loaded, obj => true);
             SaveCommand = new CustomCommand(SaveSpecialOffer, CanSaveSpecialOffer);
             CloseCommand = new CustomCommand(CloseSpecialOffer, CanCloseSpecialOffer);
             XCloseCommand = new CustomCommand(XClose, CanXClose);
@@ -1355,7 +1354,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             // Every type except SGP needs at least one offer-side group. Discount, BOGO and Slides
             // need no given-side group, while Bundle, BOGSE and SGP do. SXGD never reaches this
             // check.
-            if (this.SpecialOffer.SpecialOfferGroups.Where(sog => sog.IsOfferGroup == true).Count() == 0 && this.SpecialOffer.Type != (int)Valvovo.PosSmartDeviceSpecialOffers.Enum.SpecialOfferType.SGP)
+            if (this.SpecialOffer.SpecialOfferGroups.Where(sog => sog.IsOfferGroup == true).Count() == 0 && this.SpecialOffer.Type != (int)Enum.SpecialOfferType.SGP)
             {
                 ValvovoMessageBox.ErrOk(Localizer.GetString("SONoGroupsErr"));
                 return false;
@@ -1523,19 +1522,19 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         {
             foreach (Data.Models.SpecialOffer so in SOsMatched)
             {
-                // ItemType 2 compares the material GUID, and ItemType 1 expands the group with one
+                // A material row compares the material GUID, and a group row expands the group with one
                 // data-service call per group row, so the cost grows with the number of groups in
                 // each matched offer.
-                if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == 2 && gr.MatGUID == matGuid) || (gr.ItemType == 1 && specialOffersDataService.GetGroupMats(((Guid)gr.GroupGUID)).Where(gm => gm.GUID == matGuid).Count() > 0)).FirstOrDefault() != null)
+                if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == (int)Enum.ItemType.Material && gr.MatGUID == matGuid) || (gr.ItemType == (int)Enum.ItemType.Group && specialOffersDataService.GetGroupMats((Guid)gr.GroupGUID).Where(gm => gm.GUID == matGuid).Count() > 0)).FirstOrDefault() != null)
                 {
-                    ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName(((int)so.Type))));
+                    ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName((int)so.Type)));
 
                     return false;
                 }
 
-                if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == 3 && gr.SubMaterialGuid == matGuid) || (gr.ItemType == 1 && specialOffersDataService.GetGroupMats(((Guid)gr.GroupGUID)).Where(gm => gm.GUID == matGuid).Count() > 0)).FirstOrDefault() != null)
+                if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == (int)Enum.ItemType.Compound && gr.SubMaterialGuid == matGuid) || (gr.ItemType == (int)Enum.ItemType.Group && specialOffersDataService.GetGroupMats((Guid)gr.GroupGUID).Where(gm => gm.GUID == matGuid).Count() > 0)).FirstOrDefault() != null)
                 {
-                    ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName(((int)so.Type))));
+                    ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName((int)so.Type)));
 
                     return false;
                 }
@@ -1550,15 +1549,15 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 {
                     Guid parentGuid = (Guid)mt.mtParent;
 
-                    if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == 2 && gr.MatGUID == parentGuid) || (gr.ItemType == 1 && specialOffersDataService.GetGroupMats(((Guid)gr.GroupGUID)).Where(gm => gm.GUID == parentGuid).Count() > 0)).FirstOrDefault() != null)
+                    if (so.SpecialOfferGroups.Where(gr => (gr.ItemType == (int)Enum.ItemType.Material && gr.MatGUID == parentGuid) || (gr.ItemType == (int)Enum.ItemType.Group && specialOffersDataService.GetGroupMats((Guid)gr.GroupGUID).Where(gm => gm.GUID == parentGuid).Count() > 0)).FirstOrDefault() != null)
                     {
-                        ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName(((int)so.Type))));
+                        ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName((int)so.Type)));
 
                         return false;
                     }
                 }
 
-                // For a material with segments, a sub-material entry (ItemType 3) in another offer
+                // For a material with segments, a sub-material entry (a compound row) in another offer
                 // that belongs to this material also counts as a clash.
                 if (mt.mtHasSegments != null)
                 {
@@ -1566,9 +1565,9 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                     {
                         ObservableCollection<GuidNameRecord> subItems = specialOffersDataService.GetCompoundSubMaterials(mt.mtGUID);
 
-                        if (so.SpecialOfferGroups.Where(gr => gr.ItemType == 3 && subItems.Any(subItemModel => subItemModel.GUID == gr.SubMaterialGuid)).Count() > 0)
+                        if (so.SpecialOfferGroups.Where(gr => gr.ItemType == (int)Enum.ItemType.Compound && subItems.Any(subItemModel => subItemModel.GUID == gr.SubMaterialGuid)).Count() > 0)
                         {
-                            ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName(((int)so.Type))));
+                            ValvovoMessageBox.ErrOk(string.Format(Localizer.GetString("SOMaterialsOverlapErr"), so.Name, GetTypeName((int)so.Type)));
 
                             return false;
                         }
@@ -1581,11 +1580,11 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
         private bool CheckSpecialOffersMaterialsOverlap(ObservableCollection<Data.Models.SpecialOffer> SOsMatched)
         {
-            foreach (SpecialOfferGroup sog in this.SpecialOffer.SpecialOfferGroups.Where(gr => gr.ItemType == 2 || gr.ItemType == 3))
+            foreach (SpecialOfferGroup sog in this.SpecialOffer.SpecialOfferGroups.Where(gr => gr.ItemType == (int)Enum.ItemType.Material || gr.ItemType == (int)Enum.ItemType.Compound))
             {
-                // ItemType 3 rows carry the GUID in SubMaterialGuid, and ItemType 2 rows carry it
+                // Compound rows carry the GUID in SubMaterialGuid, and material rows carry it
                 // in MatGUID. The matching field must have a value, or .Value throws.
-                if (!CheckMatOverlap(sog.ItemType == 3 ? sog.SubMaterialGuid.Value : sog.MatGUID.Value, SOsMatched))
+                if (!CheckMatOverlap(sog.ItemType == (int)Enum.ItemType.Compound ? sog.SubMaterialGuid.Value : sog.MatGUID.Value, SOsMatched))
                     return false;
             }
 
@@ -1594,10 +1593,10 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
         private bool CheckSpecialOffersGroupsOverlap(ObservableCollection<Data.Models.SpecialOffer> SOsMatched)
         {
-            // Each group (ItemType 1) is expanded into its materials so that every material can be
+            // Each group row is expanded into its materials so that every material can be
             // checked one by one. This catches an overlap even when the other offer names the
             // material directly.
-            foreach (SpecialOfferGroup sog in this.SpecialOffer.SpecialOfferGroups.Where(gr => gr.ItemType == 1))
+            foreach (SpecialOfferGroup sog in this.SpecialOffer.SpecialOfferGroups.Where(gr => gr.ItemType == (int)Enum.ItemType.Group))
             {
                 foreach (GuidNameRecord mat in specialOffersDataService.GetGroupMats((Guid)sog.GroupGUID))
                 {
@@ -1611,20 +1610,17 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
         private ObservableCollection<GuidNameRecord> GetSpecialOfferMats(Data.Models.SpecialOffer so)
         {
-            ObservableCollection<GuidNameRecord> ret;
-
             // An offer defined only by property conditions has no groups, so its materials come
             // from the condition query. Otherwise only offer-side rows count (IsOfferGroup), so
             // given-side items are left out.
             if (so.SpecialOfferGroups.Count == 0 && so.SOMaterialConditions.Count > 0)
             {
-                ret = specialOffersDataService.GetMatsByProperties(so.SOMaterialConditions);
-                return ret;
+                return specialOffersDataService.GetMatsByProperties(so.SOMaterialConditions);
             }
 
-            ret = so.SpecialOfferGroups.Where(sog => sog.ItemType == 2 && sog.IsOfferGroup == true).Select(sog => new GuidNameRecord() { GUID = (Guid)sog.MatGUID }).ToObservableCollection<GuidNameRecord>();
+            ObservableCollection<GuidNameRecord> ret = so.SpecialOfferGroups.Where(sog => sog.ItemType == (int)Enum.ItemType.Material && sog.IsOfferGroup == true).Select(sog => new GuidNameRecord() { GUID = (Guid)sog.MatGUID }).ToObservableCollection<GuidNameRecord>();
 
-            foreach (SpecialOfferGroup g in so.SpecialOfferGroups.Where(g => g.ItemType == 1 && g.IsOfferGroup == true))
+            foreach (SpecialOfferGroup g in so.SpecialOfferGroups.Where(g => g.ItemType == (int)Enum.ItemType.Group && g.IsOfferGroup == true))
             {
                 foreach (GuidNameRecord mat in specialOffersDataService.GetGroupMats((Guid)g.GroupGUID))
                 {

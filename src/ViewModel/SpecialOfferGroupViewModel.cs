@@ -225,7 +225,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         private void LoadPriceTypes()
         {
             PriceTypesList = new List<IDNameRecord>{
-               new IDNameRecord{ Id=252, Name = Localizer.GetString("AnyPrice") },
+               new IDNameRecord{ Id=(int)MaterialPrice.AnyPrice, Name = Localizer.GetString("AnyPrice") },
                new IDNameRecord{ Id=(int)MaterialPrice.Whole,Name =Localizer.GetString("WholePrice") },
                new IDNameRecord{ Id=(int)MaterialPrice.Half,Name=Localizer.GetString("HalfPrice") },
                new IDNameRecord{ Id=(int)MaterialPrice.Vendor,Name=Localizer.GetString("VendorPrice") },
@@ -257,10 +257,10 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                 new IDNameRecord{ Id=(int)ItemType.Compound,Name= Localizer.GetString("ItemTypeCompound")}
             };
         }
-		
-		 private void LoadCommands()
+
+        private void LoadCommands()
         {
-            LoadedCommand = new CustomCommand(Loaded, ogj => true);
+            LoadedCommand = new CustomCommand(Loaded, obj => true);
             AddNewCommand = new CustomCommand(AddNewGroup, CanAddNewGroup);
             DeleteCommand = new CustomCommand(DeleteSpecialOfferGroup, CanDeleteSpecialOfferGroup);
             SaveCommand = new CustomCommand(SaveSpecialOfferGroup, CanSaveSpecialOfferGroup);

@@ -227,7 +227,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             {
                 case SpecialOfferState.Active:
                     // Any answer other than No counts as consent.
-                    if (@ValvovoMessageBox.WarnNoYes(Localizer.GetString("SOActivateOffer")) != MessageBoxResult.No)
+                    if (ValvovoMessageBox.WarnNoYes(Localizer.GetString("SOActivateOffer")) != MessageBoxResult.No)
                     {
                         // Activating turns on the date range and sets the start to today, so
                         // GetState then reports it as Active.
@@ -237,7 +237,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
                     }
                     break;
                 case SpecialOfferState.Expire:
-                    if (@ValvovoMessageBox.WarnNoYes(Localizer.GetString("SOEndOffer")) != MessageBoxResult.No)
+                    if (ValvovoMessageBox.WarnNoYes(Localizer.GetString("SOEndOffer")) != MessageBoxResult.No)
                     {
                         // Ending sets EndDate to today, but it still counts as valid until the day
                         // is over because of the date-only check.
@@ -259,11 +259,9 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
         }
         private void DeleteSpecialOffer(object obj)
         {
-            if (!@ValvovoMessageBox.CheckDelete())
+            if (!ValvovoMessageBox.CheckDelete())
                 return;
-            SpecialOffer specif = (SpecialOffer)obj;
-
-            specialOffersDataService.Delete(specif);
+            specialOffersDataService.Delete((SpecialOffer)obj);
             LoadData();
         }
 
