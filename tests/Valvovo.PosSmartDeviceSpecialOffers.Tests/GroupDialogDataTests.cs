@@ -8,7 +8,7 @@ using Xunit;
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 {
     /// <summary>
-    /// J9: what the groups dialog reads: its choices, related groups and the property checks.
+    /// What the groups dialog reads: its choices, related groups and the property checks.
     /// </summary>
     public class GroupDialogDataTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 {
     /// <summary>
-    /// J10: the English and Arabic string tables behind Localizer.
+    /// The English and Arabic string tables behind Localizer.
     /// </summary>
     public class LocalizationTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 {
     /// <summary>
-    /// J4 to J6: deleting, adding and editing an offer with its children.
+    /// Deleting, adding and editing an offer with its children.
     /// </summary>
     public class OfferEditTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 {
     /// <summary>
-    /// J1 to J3: the list's states, stopping, activating and ending an offer.
+    /// The list's states, stopping, activating and ending an offer.
     /// </summary>
     public class OffersListTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Valvovo.PosSmartDeviceSpecialOffers.Tests
 {
     /// <summary>
-    /// J8: what the overlap check on save reads: the live offers and the materials of groups and properties.
+    /// What the overlap check on save reads: the live offers and the materials of groups and properties.
     /// </summary>
     public class OverlapDataTests
     {
