@@ -43,7 +43,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.Converter
         {
             ObservableCollection<GuidNameRecord> result= new ObservableCollection<GuidNameRecord>();
             // A missing or empty GUID returns an empty list without opening the data service.
-            if ((!matGuid.HasValue) || (matGuid.HasValue && matGuid.Value == Guid.Empty))
+            if (!matGuid.HasValue || matGuid.Value == Guid.Empty)
             {
                 return result;
             }
