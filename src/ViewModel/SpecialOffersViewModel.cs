@@ -156,8 +156,8 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
 
         /// <summary>
         /// The order of checks sets the priority: a forced stop wins, then exhausted quantity, then
-        /// a missing date range, then the exact date-time bounds, then date-only bounds. Returns
-        /// null if no rule matches.
+        /// a missing date range, then the exact date-time bounds, then date-only bounds; an offer
+        /// that none of them holds back is Active.
         /// </summary>
         public static int? GetState(SpecialOffer so)
         {
@@ -198,10 +198,7 @@ namespace Valvovo.PosSmartDeviceSpecialOffers.ViewModel
             if (so.StartDate != null && DateTime.Parse(so.StartDate.Value.ToShortDateString()) > DateTime.Today)
                 return (int)SpecialOfferState.Inactive;
 
-            if (so.StartDate == null || DateTime.Parse(so.StartDate.Value.ToShortDateString()) <= DateTime.Today)
-                return (int)SpecialOfferState.Active;
-
-            return null;
+            return (int)SpecialOfferState.Active;
         }
 
         #endregion
